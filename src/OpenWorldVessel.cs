@@ -24,7 +24,7 @@ namespace OpenWorldVessel
         public static List<string> GetData()
         {
             List<string> ShortcutsList = new List<string>();
-            using (StreamReader reader = File.OpenText(@".\mods\OpenWorldVessel\shortcuts.dat"))
+            using (StreamReader reader = File.OpenText(@"./mods/OpenWorldVessel/shortcuts.dat"))
             {
                 string[] Shortcuts = reader.ReadToEnd().Split("\n");
                 foreach (string Shortcut in Shortcuts)
