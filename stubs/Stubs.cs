@@ -98,9 +98,10 @@ namespace MioGame
                 entries = GCHandle.Alloc(new Dictionary<string, nint>());
             }
             var saved = (Dictionary<string, nint>)entries.Target;
-            if (!saved.TryGetValue(key->ToString(), out nint entry))
+            string name = key->ToString();
+            if (!saved.TryGetValue(name, out nint entry))
             {
-                saved[key->ToString()] = entry = (nint)NativeMemory.AllocZeroed((nuint)sizeof(Save_entry));
+                saved[name] = entry = (nint)NativeMemory.AllocZeroed((nuint)sizeof(Save_entry));
             }
             return (Save_entry*)entry;
         }
