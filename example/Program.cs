@@ -8,12 +8,14 @@ new Vessel().Initialize();
 unsafe
 {
     Game game = default;
-    for (int i = 0; i < 11; i++)
+    for (int i = 0; i < 22; i++)
     {
+        if (i == 11)
+        {
+            ModMenu.Pages["OpenWorldVessel"].Buttons["activate"].Press();
+        }
         On_Game.fixed_update.Invoke(&game);
     }
-    ModMenu.Pages["OpenWorldVessel"].Buttons["activate"].Press();
-    On_Game.fixed_update.Invoke(&game);
     foreach (string shortcut in Vessel.GetData())
     {
         MioGame.String key = Util.StringToMioString(shortcut);

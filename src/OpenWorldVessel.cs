@@ -26,7 +26,7 @@ namespace OpenWorldVessel
             List<string> ShortcutsList = new List<string>();
             using (StreamReader reader = File.OpenText(@"./mods/OpenWorldVessel/shortcuts.dat"))
             {
-                string[] Shortcuts = reader.ReadToEnd().Split("\n");
+                string[] Shortcuts = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
                 foreach (string Shortcut in Shortcuts)
                 {
                     // Blank lines are skipped, including the one after a trailing newline.
@@ -57,8 +57,7 @@ namespace OpenWorldVessel
         unsafe void Fixed_update_Prefix(Game* self)
         {
             // With the second decrement, the delay falls by two per tick from 20: ten ticks
-            // acquire, the eleventh marks and unhooks. startDelay is never reset, so a later
-            // Activate goes straight to the marking branch.
+            // acquire, the eleventh marks, unhooks and resets startDelay for a later Activate.
             if (startDelay > 1)
             {
                 startDelay--;
@@ -103,6 +102,7 @@ namespace OpenWorldVessel
                     }
                 }
                 On_Game.fixed_update.Prefix -= Fixed_update_Prefix;
+                startDelay = 20;
             }
         }
     }

@@ -29,14 +29,14 @@ public unsafe class OpenWorldVesselTests
     }
 
     [Fact]
-    public void GetData_skips_blank_lines()
+    public void GetData_skips_blank_lines_and_line_ending_CR()
     {
-        WriteShortcuts("a\n\nb\n");
+        WriteShortcuts("a\r\n\r\nb\n");
         Assert.Equal(new[] { "a", "b" }, Vessel.GetData());
     }
 
     [Fact]
-    public void Load_gives_shortcuts_then_marks_them_and_Activate_marks_again()
+    public void Load_gives_shortcuts_then_marks_them_and_Activate_does_it_again()
     {
         WriteShortcuts("a\nb\n");
         new Vessel().Initialize();
@@ -48,6 +48,7 @@ public unsafe class OpenWorldVesselTests
         AssertCounts(&game, 1, 1, 1);
         Entry(&game, "a")->count = 5;
         activate.Press();
+        AssertCounts(&game, 15, 11, 10);
         AssertCounts(&game, 1, 1, 1);
         Entry(&game, "b")->count = 5;
         AssertCounts(&game, 1, 5, 1);
