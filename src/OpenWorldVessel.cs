@@ -71,15 +71,15 @@ namespace OpenWorldVessel
             Span<String> Span = CollectionsMarshal.AsSpan(Shortcuts);
             if (startDelay >= 1)
             {
-                // Pinning keeps the list's backing array in place while String + i points into it,
+                // Pinning keeps the list's backing array in place while FirstShortcut + i points into it,
                 // so Shortcuts must not change inside this block.
-                fixed (String* String = &Span.GetPinnableReference())
+                fixed (String* FirstShortcut = &Span.GetPinnableReference())
                 {
                     for (int i = 0; i < Shortcuts.Count; i++)
                     {
                         try
                         {
-                            save.acquire(String + i);
+                            save.acquire(FirstShortcut + i);
                         }
                         catch (Exception ex)
                         {
@@ -93,12 +93,12 @@ namespace OpenWorldVessel
             }
             else
             {
-                fixed (String* String = &Span.GetPinnableReference())
+                fixed (String* FirstShortcut = &Span.GetPinnableReference())
                 {
                     for (int i = 0; i < Shortcuts.Count; i++)
                     {
                         // A count of 1 marks the shortcut as owned.
-                        Unsafe.AsRef<Save_entry>(save.peek(String + i)).count = 1;
+                        Unsafe.AsRef<Save_entry>(save.peek(FirstShortcut + i)).count = 1;
                     }
                 }
                 On_Game.fixed_update.Prefix -= Fixed_update_Prefix;
