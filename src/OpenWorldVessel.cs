@@ -62,7 +62,7 @@ namespace OpenWorldVessel
             {
                 startDelay--;
             }
-            ref Save save = ref Unsafe.AsRef<Game>(self).save;
+            ref Save save = ref self->save;
             List<String> Shortcuts = new List<String>();
             foreach (string Shortcut in GetData())
             {
